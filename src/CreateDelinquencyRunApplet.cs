@@ -266,6 +266,17 @@ namespace Welririx.Billing
         }
 
         /// <! Summary>
+        /// Halt the delinquency run scheduled from this page.
+        /// </summary>
+        public Result OnClickCancel()
+        {
+            Result l_Result = Result.Success;
+            l_Result += HaltDelinquencyRun();
+
+            return l_Result;
+        }
+
+        /// <! Summary>
         /// Set your applet back to Intial mode so you will be able to process another DelinquencyRun
         /// </summary>
         public Result OnClickAddAnotherDelinquencyRun()
@@ -864,10 +875,11 @@ namespace Welririx.Billing
             IDelinquencyRun l_objDelinquencyRun = CompList.GetByID(m_DELINQUENCYRUN) as IDelinquencyRun;
             if (l_objDelinquencyRun != null)
             {
-                // The run-now path takes the web server clock and marks the schedule active. It
-                // does not record InitiatedBy, which the timed path does.
+                // The run-now path takes the web server clock, marks the schedule active and
+                // records InitiatedBy, as the timed path does.
                 l_objDelinquencyRun.Schedule.TimeSchedule.StartingDate = DateTime.Now;
                 l_objDelinquencyRun.Schedule.TimeSchedule.ScheduleType = TimeScheduleType.RunNow;
+                l_objDelinquencyRun.InitiatedBy.EmployeeID = CurrentUser.Employee.EmployeeID;
 
                 l_objDelinquencyRun.Schedule.ScheduleStatus = BatchScheduleStatus.Active;
             }

@@ -1,8 +1,3 @@
-using H2.Core.Security;
-using H2.Core.Metadata;
-using H2.Core.Search;
-using H2.Core;
-using H2.Core.Storage;
 
 using System;
 using System.Web;
@@ -10,8 +5,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
 using Welririx.UI.Web.Controls;
-using H2.Web.UI;
-using H2.Web.UI.Common;
 
 
 namespace Welririx.Billing

@@ -2,11 +2,8 @@ using System;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Core.Paging;
-using Welririx.Core.Sorting;
 using Welririx.Search;
 using Welririx.UI.Web.Controls;
-using Welririx.DM;
 using System.Web.UI;
 using Welririx.UI.Web.Events;
 

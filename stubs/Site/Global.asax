@@ -1,0 +1,1 @@
+<%@ Application Language="C#" Inherits="Welririx.UI.Web.HostApplication" %>
