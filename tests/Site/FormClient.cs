@@ -65,6 +65,15 @@ namespace Welririx.Billing.Tests
             Post(formAction, data);
         }
 
+        /// <summary>Clicks the event button whose id is <paramref name="idSuffix"/> or ends with "_"+idSuffix.</summary>
+        public void Click(string idSuffix)
+        {
+            var button = Tags(Html, "button").FirstOrDefault(b => Val(b, "name") == "__AEVENT" && Val(b, "id") != null
+                && (Val(b, "id") == idSuffix || Val(b, "id").EndsWith("_" + idSuffix, StringComparison.Ordinal)));
+            if (button == null) throw new ArgumentException("No button " + idSuffix + " on " + Url);
+            Raise(Val(button, "value"));
+        }
+
         public bool Has(string text) { return WebUtility.HtmlDecode(Html).Contains(text); }
 
         /// <summary>The attribute's HTML-decoded value ("" when present without a value), or null.</summary>
