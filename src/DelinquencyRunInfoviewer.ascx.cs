@@ -26,7 +26,7 @@ namespace Welririx.Billing
         protected Welririx.UI.Web.Controls.EditBox ebDescription;
         protected Welririx.UI.Web.Controls.GroupArea gaBillRun;
         protected Welririx.UI.Web.Controls.NavigationBar nbBillRunInfoviewer;
-        protected Welririx.UI.Web.Controls.TabPane tpPenaltyRun;
+        protected Welririx.UI.Web.Controls.TabPane tpDelinquencyRun;
         protected Welririx.UI.Web.Controls.Label lblRunText;
         protected Welririx.UI.Web.Controls.TabPage tabReversed;
 

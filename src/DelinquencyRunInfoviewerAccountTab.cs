@@ -45,7 +45,7 @@ namespace Welririx.Billing
 		/// The fields below are filled by ASP.NET from the markup by matching server control IDs,
 		/// so a renamed field stops being bound and is left null.
 		/// </summary>
-		protected Welririx.UI.Web.Controls.Grid grdBills;
+		protected Welririx.UI.Web.Controls.Grid grdAccounts;
 		protected Welririx.UI.Web.Controls.GridColumn gcBillKey;
 		protected Welririx.UI.Web.Controls.GridColumn gcAccountKey;
 		protected Welririx.UI.Web.Controls.GroupArea GroupArea1;

@@ -218,6 +218,10 @@ namespace Welririx.Billing
 					// IsProcessing comes from the loaded data.
 					lastResult += delinquencyRun.LoadByKey();
 
+					// The Exceptions tab is shown only when the loaded run has exceptions.
+					if (lastResult.IsSuccess)
+						lastResult += CheckForExceptions(delinquencyRun);
+
 					if (lastResult.IsSuccess)
 					{
 						// A run that is not processing cannot be cancelled, so the Cancel button
@@ -627,9 +631,9 @@ namespace Welririx.Billing
 			if (p_objDelinquencyRun.DelinquencyProcessType == DelinquencyProcessType.Both)
 			{
 				// For a run of type Both, the start shown is the earlier of the advancement and
-				// entry start times.
+				// entry start times, and the end the later of their end times.
 				dtStart = (p_objDelinquencyRun.StartAdvancementRun < p_objDelinquencyRun.StartEntryRun) ? p_objDelinquencyRun.StartAdvancementRun : p_objDelinquencyRun.StartEntryRun;
-				dtEnd = (p_objDelinquencyRun.EndAdvancementRun < p_objDelinquencyRun.EndEntryRun) ? p_objDelinquencyRun.EndAdvancementRun : p_objDelinquencyRun.EndEntryRun;
+				dtEnd = (p_objDelinquencyRun.EndAdvancementRun > p_objDelinquencyRun.EndEntryRun) ? p_objDelinquencyRun.EndAdvancementRun : p_objDelinquencyRun.EndEntryRun;
 			} // end of if (p_objDelinquencyRun.DelinquencyProcessType == DelinquencyProcessType.Both)
 			else
 			{

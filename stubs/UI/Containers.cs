@@ -157,7 +157,7 @@ namespace Welririx.UI.Web.Controls
     /// naming the applet method that runs on its return. Rows live in the applet's state.
     /// </summary>
     [ParseChildren(false), PersistChildren(true)]
-    public class Grid : WebControl, IPostBackDataHandler, IAppletEventSource
+    public class Grid : WebControl, IPostBackDataHandler, IAppletEventSource, INamingContainer
     {
         private GridState m_State;
 
@@ -185,7 +185,7 @@ namespace Welririx.UI.Web.Controls
 
         public IEnumerable<GridColumn> Columns
         {
-            get { return Controls.OfType<GridColumn>(); }
+            get { return Controls.OfType<GridColumn>().Where(c => c.Visible); }
         }
 
         /// <summary>The grid's rows, columns and selection.</summary>

@@ -517,7 +517,9 @@ namespace Welririx.UI.Web
                 }
                 catch (TargetInvocationException l_Exception)
                 {
-                    return new Result(this, -1, ResultSeverity.Error, p_sMethod + " failed: " + l_Exception.InnerException.Message, l_Exception.InnerException);
+                    HttpCompileException l_Compile = l_Exception.InnerException as HttpCompileException;
+                    string l_sWhy = l_Compile != null && l_Compile.Results.Errors.Count > 0 ? l_Compile.Results.Errors[0].ToString() : l_Exception.InnerException.Message;
+                    return new Result(this, -1, ResultSeverity.Error, p_sMethod + " failed: " + l_sWhy, l_Exception.InnerException);
                 }
             }
             return new Result(this, 1, ResultSeverity.Error, "No method " + p_sMethod + ".");
