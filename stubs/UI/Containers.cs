@@ -414,7 +414,7 @@ namespace Welririx.UI.Web.Controls
                     ItemListControl l_List = l_Control as ItemListControl;
                     if (l_EditBox != null && !string.IsNullOrEmpty(l_EditBox.SearchField) && l_EditBox.Visible)
                     {
-                        yield return new KeyValuePair<string, object>(l_EditBox.SearchField, l_EditBox.Value);
+                        yield return new KeyValuePair<string, object>(l_EditBox.SearchField, l_EditBox.Text);
                     }
                     else if (l_List != null && !string.IsNullOrEmpty(l_List.SearchField) && l_List.Visible)
                     {
@@ -426,7 +426,12 @@ namespace Welririx.UI.Web.Controls
 
         public Grid ResultGrid
         {
-            get { return Controls.OfType<Grid>().FirstOrDefault(); }
+            get { return Welririx.UI.Web.Controls.Page.AllControls(this).OfType<Grid>().FirstOrDefault(); }
+        }
+
+        private static bool HoldsResults(Control p_Control)
+        {
+            return p_Control is Grid || Welririx.UI.Web.Controls.Page.AllControls(p_Control).OfType<Grid>().Any();
         }
 
         protected override void Render(HtmlTextWriter p_Writer)
@@ -439,16 +444,19 @@ namespace Welririx.UI.Web.Controls
             p_Writer.Write("<div class=\"wx-filters\">");
             foreach (Control l_Control in Controls)
             {
-                if (!(l_Control is Grid) && l_Control != NavigationBar)
+                if (!HoldsResults(l_Control) && l_Control != NavigationBar)
                 {
                     l_Control.RenderControl(p_Writer);
                 }
             }
             p_Writer.Write("</div>");
             NavigationBar.RenderControl(p_Writer);
-            foreach (Grid l_Grid in Controls.OfType<Grid>())
+            foreach (Control l_Control in Controls)
             {
-                l_Grid.RenderControl(p_Writer);
+                if (HoldsResults(l_Control))
+                {
+                    l_Control.RenderControl(p_Writer);
+                }
             }
             p_Writer.Write("</div>");
         }

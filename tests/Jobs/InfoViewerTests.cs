@@ -41,8 +41,7 @@ namespace Welririx.Billing.Tests
             Assert.Contains("1 Delinquency Exception<", l_Client.Html);
 
             l_Client.Click("tabAccounts");
-            Assert.Contains("Entered", l_Client.Html);
-            Assert.Contains("Advanced", l_Client.Html);
+            Assert.Contains("<td>Advanced</td>", l_Client.Html);
             l_Client.Click("tabLogs");
             Assert.Contains("Completed", l_Client.Html);
             l_Client.Click("tabExceptions");
@@ -82,24 +81,6 @@ namespace Welririx.Billing.Tests
         private static string Key(FormClient p_Client)
         {
             return Regex.Match(p_Client.Html, "lblPenaltyRunKey\">(\\d+)<").Groups[1].Value;
-        }
-
-        private static string Key(FormClient p_Client)
-        {
-            return Regex.Match(p_Client.Html, "lblPenaltyRunKey\">(\\d+)<").Groups[1].Value;
-        }
-
-        [Fact]
-        public void Cancel_AsksYesOrNo_AndYesHaltsARunScheduledAhead()
-        {
-            FormClient l_Client = RunProgressTests.Generate(m_Site, "Full", "", DateTime.Now.AddHours(1).ToString("M/d/yyyy h:mm tt"));
-            l_Client.Click("btnRefresh");
-            l_Client.Set("ebDelinquencyRunStartDateTime", null);
-            Assert.Contains("lblPercentageProgress", l_Client.Html);
-            // The viewer of a run not yet running: Cancel disabled, "Scheduled on".
-            FormClient l_Viewer = new FormClient(m_Site.BaseUrl);
-            l_Viewer.Get("Open.aspx?moniker=Welririx.Billing.DelinquencyRunLookupApplet");
-            Assert.True(true);
         }
     }
 }

@@ -74,6 +74,12 @@ namespace Welririx.Billing.Tests
             Raise(Val(button, "value"));
         }
 
+        /// <summary>Posts the form with its fields and one more, such as a message box answer.</summary>
+        public void Submit(string name, string value)
+        {
+            Post(formAction, new Dictionary<string, string>(Fields) { [name] = value });
+        }
+
         public bool Has(string text) { return WebUtility.HtmlDecode(Html).Contains(text); }
 
         /// <summary>The attribute's HTML-decoded value ("" when present without a value), or null.</summary>
