@@ -149,6 +149,24 @@ namespace Welririx.Billing
         }
 
         /// <summary>
+        /// A task starts from a new condition with its initial values; TaskConfig then replaces
+        /// it with the saved task's condition, if any.
+        /// </summary>
+        protected override Result SetDefaultValues()
+        {
+            Result result = Result.Success;
+            result = result + base.SetDefaultValues();
+
+            if (result.IsSuccess)
+            {
+                m_DelinquencyRunConfig = new DelinquencyTaskCondition();
+                result = result + SetDelinquencyTaskConditionInitialValues();
+            }
+
+            return result;
+        }
+
+        /// <summary>
         /// Removes the stored condition along with the base state, so the next task opened starts
         /// from fresh settings.
         /// </summary>

@@ -8,7 +8,7 @@
   <ul id="startMenu">
     <li><a id="lnkCreate" href="Open.aspx?moniker=Welririx.Billing.CreateDelinquencyRunApplet">Create Delinquency Run</a></li>
     <li><a id="lnkLookup" href="Open.aspx?moniker=Welririx.Billing.DelinquencyRunLookupApplet">Delinquency Run Lookup</a></li>
-    <li><a id="lnkTask" href="TaskManager.aspx">Delinquency Run Task</a></li>
+    <li><a id="lnkTask" href="Tasks.aspx">Delinquency Run Task</a></li>
   </ul>
 </body>
 </html>

@@ -31,6 +31,7 @@ namespace Welririx.UI.Web
         /// </summary>
         public virtual Result InitViewEx(object p_Key, string p_Id, string p_sConfig, int p_iTaskKey, VisualApplet p_Parent)
         {
+            TaskKey = p_iTaskKey;
             Result l_Result = SetDefaultValues();
             ITaskApplet l_Task = this as ITaskApplet;
             if (l_Result.IsSuccess && l_Task != null)
@@ -40,6 +41,9 @@ namespace Welririx.UI.Web
             }
             return l_Result;
         }
+
+        /// <summary>The key of the task being edited; 1 for a new task.</summary>
+        public int TaskKey { get; set; }
 
         /// <summary>Checks the page before the task manager saves the task.</summary>
         public virtual Result OnValidate()

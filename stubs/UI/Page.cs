@@ -26,6 +26,12 @@ namespace Welririx.UI.Web.Controls
         internal readonly List<string> Messages = new List<string>();
         internal readonly List<Tuple<string, bool>> MessageBoxes = new List<Tuple<string, bool>>();
 
+        /// <summary>Where the page goes when no applet is open.</summary>
+        protected virtual string StartPageUrl
+        {
+            get { return "~/Default.aspx"; }
+        }
+
         /// <summary>The applet whose view this page shows.</summary>
         public VisualApplet Applet { get; private set; }
 
@@ -42,7 +48,7 @@ namespace Welririx.UI.Web.Controls
             Applet = AppletHost.Current.Active;
             if (Applet == null)
             {
-                Leave(ResolveUrl("~/Default.aspx"));
+                Leave(ResolveUrl(StartPageUrl));
                 return;
             }
             if (!string.Equals(Request.AppRelativeCurrentExecutionFilePath, Applet.HostPageUrl, StringComparison.OrdinalIgnoreCase))
@@ -149,7 +155,7 @@ namespace Welririx.UI.Web.Controls
             VisualApplet l_Active = l_Host.Active;
             if (l_Active == null)
             {
-                Leave(ResolveUrl("~/Default.aspx"));
+                Leave(ResolveUrl(StartPageUrl));
             }
             else if (l_Active != Applet)
             {

@@ -60,6 +60,22 @@ namespace Welririx.UI.Web
         }
 
         /// <summary>
+        /// Opens a task applet in place of every open one, with the task's saved settings.
+        /// </summary>
+        public static Result OpenTask(string p_sMoniker, int p_iTaskKey, string p_sConfig)
+        {
+            AppletHost l_Host = new AppletHost();
+            HttpContext.Current.Session[m_SESSIONKey] = l_Host;
+            ContainedVisualApplet l_Applet = ServerApplication.NewComponent(p_sMoniker) as ContainedVisualApplet;
+            if (l_Applet == null)
+            {
+                return new Result(null, 1, ResultSeverity.Error, "No task applet " + p_sMoniker + ".");
+            }
+            l_Host.Push(l_Applet);
+            return l_Applet.InitViewEx(p_iTaskKey, p_sMoniker, p_sConfig, p_iTaskKey, null);
+        }
+
+        /// <summary>
         /// Opens an applet by moniker in place of every open one: SetDefaultValues, then InitView.
         /// </summary>
         public static Result Open(string p_sMoniker)
