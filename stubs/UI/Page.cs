@@ -61,7 +61,7 @@ namespace Welririx.UI.Web.Controls
             Applet.RestoreView(this);
             ClientScript.RegisterHiddenField("__AEVENT", "");
             ClientScript.RegisterClientScriptBlock(typeof(Page), "wxRaise",
-                "function wxRaise(v){var f=document.forms[0];f.elements['__AEVENT'].value=v;f.submit();}", true);
+                "function wxRaise(v){document.getElementById('__AEVENT').value=v;document.forms[0].submit();}", true);
         }
 
         protected override void OnLoadComplete(EventArgs e)
@@ -81,9 +81,14 @@ namespace Welririx.UI.Web.Controls
                     Applet.m_YesNoCallback = null;
                     Show(l_Callback(Request.Form["__AMSGBOX"]));
                 }
-                else if (l_Return == null && !string.IsNullOrEmpty(Request.Form["__AEVENT"]))
+                else if (l_Return == null)
                 {
-                    Dispatch(Request.Form["__AEVENT"]);
+                    // A clicked button posts its value beside the hidden field that scripts fill.
+                    string l_sEvent = (Request.Form.GetValues("__AEVENT") ?? new string[0]).LastOrDefault(v => !string.IsNullOrEmpty(v));
+                    if (l_sEvent != null)
+                    {
+                        Dispatch(l_sEvent);
+                    }
                 }
             }
             if (Applet.m_PendingReturn != null && AppletHost.Current.Active == Applet)
