@@ -269,13 +269,7 @@ namespace Welririx.UI.Web.Controls
             {
                 return p_DataRow.Table.Columns.Contains(p_sField) && p_DataRow[p_sField] != DBNull.Value ? p_DataRow[p_sField] : null;
             }
-            // A path may start with the item's own type name, as search fields do.
-            string l_sPath = p_sField;
-            if (l_sPath.StartsWith(p_Item.GetType().Name + ".", StringComparison.Ordinal))
-            {
-                l_sPath = l_sPath.Substring(p_Item.GetType().Name.Length + 1);
-            }
-            return MemberPath.GetValue(p_Item, l_sPath);
+            return MemberPath.GetFieldValue(p_Item, p_sField);
         }
 
         /// <summary>Sorts by the column through the pager that filled the grid.</summary>

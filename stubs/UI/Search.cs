@@ -85,13 +85,7 @@ namespace Welririx.Search.Data
 
         private static bool Matches(object p_Component, IDOperativeByCommonID p_Condition)
         {
-            string l_sPath = p_Condition.MemberPath;
-            string l_sPrefix = p_Component.GetType().Name + ".";
-            if (l_sPath.StartsWith(l_sPrefix, StringComparison.Ordinal))
-            {
-                l_sPath = l_sPath.Substring(l_sPrefix.Length);
-            }
-            object l_Actual = MemberPath.GetValue(p_Component, l_sPath);
+            object l_Actual = MemberPath.GetFieldValue(p_Component, p_Condition.MemberPath);
             string l_sActual = l_Actual as string;
             if (l_Actual == null || l_sActual != null)
             {

@@ -60,18 +60,30 @@ namespace Welririx.UI.Web
         }
 
         /// <summary>
+        /// A new host for the session, holding only the applet of the moniker (null when none).
+        /// </summary>
+        private static VisualApplet Start(string p_sMoniker)
+        {
+            AppletHost l_Host = new AppletHost();
+            HttpContext.Current.Session[m_SESSIONKey] = l_Host;
+            VisualApplet l_Applet = ServerApplication.NewComponent(p_sMoniker) as VisualApplet;
+            if (l_Applet != null)
+            {
+                l_Host.Push(l_Applet);
+            }
+            return l_Applet;
+        }
+
+        /// <summary>
         /// Opens a task applet in place of every open one, with the task's saved settings.
         /// </summary>
         public static Result OpenTask(string p_sMoniker, int p_iTaskKey, string p_sConfig)
         {
-            AppletHost l_Host = new AppletHost();
-            HttpContext.Current.Session[m_SESSIONKey] = l_Host;
-            ContainedVisualApplet l_Applet = ServerApplication.NewComponent(p_sMoniker) as ContainedVisualApplet;
+            ContainedVisualApplet l_Applet = Start(p_sMoniker) as ContainedVisualApplet;
             if (l_Applet == null)
             {
                 return new Result(null, 1, ResultSeverity.Error, "No task applet " + p_sMoniker + ".");
             }
-            l_Host.Push(l_Applet);
             return l_Applet.InitViewEx(p_iTaskKey, p_sMoniker, p_sConfig, p_iTaskKey, null);
         }
 
@@ -80,14 +92,11 @@ namespace Welririx.UI.Web
         /// </summary>
         public static Result Open(string p_sMoniker)
         {
-            AppletHost l_Host = new AppletHost();
-            HttpContext.Current.Session[m_SESSIONKey] = l_Host;
-            VisualApplet l_Applet = ServerApplication.NewComponent(p_sMoniker) as VisualApplet;
+            VisualApplet l_Applet = Start(p_sMoniker);
             if (l_Applet == null)
             {
                 return new Result(null, 1, ResultSeverity.Error, "No applet " + p_sMoniker + ".");
             }
-            l_Host.Push(l_Applet);
             Result l_Result = l_Applet.RunDefaults();
             if (l_Result.IsSuccess)
             {

@@ -35,6 +35,16 @@ namespace Welririx.Util
             return l_Current;
         }
 
+        /// <summary>
+        /// The value at a path that may start with the item's own class name, as search fields
+        /// and grid columns do ("DelinquencyRun.Description").
+        /// </summary>
+        public static object GetFieldValue(object p_Item, string p_sPath)
+        {
+            string l_sPrefix = p_Item.GetType().Name + ".";
+            return GetValue(p_Item, p_sPath.StartsWith(l_sPrefix, StringComparison.Ordinal) ? p_sPath.Substring(l_sPrefix.Length) : p_sPath);
+        }
+
         /// <summary>The declared type at the end of the path, or null.</summary>
         public static Type GetMemberType(object p_Root, string p_sPath)
         {
