@@ -1194,6 +1194,10 @@ namespace Welririx.Billing
 				// load the Delinquency Run
 				lastResult += delinquencyRun.LoadByKey();
 
+				// The Exceptions tab is shown only when the newly loaded run has exceptions.
+				if (lastResult.IsSuccess)
+					lastResult += CheckForExceptions(delinquencyRun);
+
 				if (lastResult.IsSuccess && lastResult.IsSuccess)
 				{
 					// The current tab is saved by whichever Render*Tab ran last. If no tab has

@@ -16,26 +16,17 @@ namespace Welririx.Core.BatchProcessing
     public static class BatchManagerProxy
     {
         /// <summary>
-        /// Queues the saved schedule to run now: its task becomes Scheduled, unless the worker has
-        /// already taken it.
+        /// Queues the saved schedule to run now: the worker runs a waiting task once its start time
+        /// has come, so only an unsaved schedule fails.
         /// </summary>
         public static Result EnqueueWelririxBatchTask(BatchSchedule p_Schedule)
         {
             Result l_Result = Result.Success;
-            lock (DataStore.SyncRoot)
+            BatchSchedule l_Stored = new BatchSchedule { ScheduleKey = p_Schedule.ScheduleKey };
+            l_Result += l_Stored.LoadByKey();
+            if (l_Result.IsNoDataFound)
             {
-                BatchSchedule l_Stored = new BatchSchedule { ScheduleKey = p_Schedule.ScheduleKey };
-                l_Result += l_Stored.LoadByKey();
-                if (l_Result.IsNoDataFound)
-                {
-                    l_Result += new Result(typeof(BatchManagerProxy), 1, ResultSeverity.Error, "Schedule " + p_Schedule.ScheduleKey + " is not saved.");
-                }
-                else if (l_Result.IsSuccess && l_Stored.TaskStatus == BatchTaskStatus.Idle && l_Stored.LastInvocationStatus == BatchTaskLastInvocationStatus.None)
-                {
-                    l_Stored.TaskStatus = BatchTaskStatus.Scheduled;
-                    l_Result += l_Stored.Save();
-                    p_Schedule.TaskStatus = BatchTaskStatus.Scheduled;
-                }
+                l_Result += new Result(typeof(BatchManagerProxy), 1, ResultSeverity.Error, "Schedule " + p_Schedule.ScheduleKey + " is not saved.");
             }
             return l_Result;
         }
@@ -43,8 +34,9 @@ namespace Welririx.Core.BatchProcessing
 
     /// <summary>
     /// The worker. Every BatchPollingSeconds (app setting, default 2) it takes the schedules that
-    /// are queued, running or halting, or active, idle, never run and due, one at a time: a
-    /// halting one is halted; any other runs one commit of its task.
+    /// are running or halting, or active, waiting, never run and whose start time has come (a
+    /// queued run starts now; a later one waits), one at a time: a halting one is halted; any
+    /// other runs one commit of its task.
     /// </summary>
     public static class BatchManager
     {
@@ -123,11 +115,10 @@ namespace Welririx.Core.BatchProcessing
 
         private static bool IsDue(BatchSchedule p_Schedule)
         {
-            return p_Schedule.TaskStatus == BatchTaskStatus.Scheduled
-                || p_Schedule.TaskStatus == BatchTaskStatus.Running
+            return p_Schedule.TaskStatus == BatchTaskStatus.Running
                 || p_Schedule.TaskStatus == BatchTaskStatus.Halting
                 || (p_Schedule.ScheduleStatus == BatchScheduleStatus.Active
-                    && p_Schedule.TaskStatus == BatchTaskStatus.Idle
+                    && p_Schedule.TaskStatus == BatchTaskStatus.Scheduled
                     && p_Schedule.LastInvocationStatus == BatchTaskLastInvocationStatus.None
                     && p_Schedule.TimeSchedule.StartingDate <= ServerApplication.GetDateNow());
         }

@@ -16,14 +16,15 @@ namespace Welririx.Core.BatchProcessing
     }
 
     /// <summary>
-    /// What a scheduled task is doing now.
+    /// What a scheduled task is doing now. A task waiting for its start is Scheduled to the create
+    /// screen and Idle to the info viewer; the two names share one value.
     /// </summary>
     public enum BatchTaskStatus
     {
         Unknown,
         NotScheduled,
         Scheduled,
-        Idle,
+        Idle = Scheduled,
         Initializing,
         Running,
         Halting,

@@ -9,7 +9,7 @@
     <h1>Delinquency Run Task</h1>
     <asp:PlaceHolder ID="phAppletView" runat="server" />
     <wx:NavigationBar ID="nbTask" runat="server">
-      <wx:Button ID="btnSave" runat="server" Text="Save" AppletEvent="SaveTask" />
+      <wx:Button ID="btnSave" runat="server" Text="Save" AppletEvent="SaveTask" ValidatesPageControls="true" />
       <wx:Button ID="btnClose" runat="server" Text="Close" AppletEvent="CloseApplet" />
     </wx:NavigationBar>
   </form>

@@ -61,7 +61,8 @@ namespace Welririx.UI.Web
         }
 
         /// <summary>
-        /// Save: OnValidate, then GetCondition, then the TaskConfig XML is stored with the task.
+        /// Save: its button runs the page's check first and skips Save when that fails; then
+        /// OnValidate, GetCondition, and the TaskConfig XML is stored with the task.
         /// </summary>
         public Result SaveTask()
         {

@@ -70,12 +70,15 @@ namespace Welririx.Billing.Tests
             RunProgressTests.RefreshToSummary(l_Client);
             l_Client.Click("btnView");
             string l_sKey = Key(l_Client);
+            Assert.False(l_Client.IsHidden("tabExceptions"));
             l_Client.Click("btnPrevious");
             Assert.Equal(l_sEntryKey, Key(l_Client));
             Assert.Contains("Process: EntryOnly", l_Client.Html);
+            Assert.True(l_Client.IsHidden("tabExceptions"));
             l_Client.Click("btnNext");
             Assert.Equal(l_sKey, Key(l_Client));
             Assert.Contains("Advancement Run", l_Client.Html);
+            Assert.False(l_Client.IsHidden("tabExceptions"));
         }
 
         private static string Key(FormClient p_Client)

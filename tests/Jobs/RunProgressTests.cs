@@ -71,7 +71,7 @@ namespace Welririx.Billing.Tests
         {
             FormClient l_Client = Generate(m_Site, "Full", "", DateTime.Now.AddHours(1).ToString("M/d/yyyy h:mm tt"));
             l_Client.Click("btnRefresh");
-            Assert.Contains("lblPercentageProgress", l_Client.Html);
+            Assert.Contains("lblPercentageProgress\"> ...Scheduled.<", l_Client.Html);
             Assert.False(l_Client.IsDisabled("btnCancel"));
             l_Client.Click("btnCancel");
             l_Client.Click("btnRefresh");

@@ -70,7 +70,7 @@ namespace Welririx.Billing.Tests
         }
 
         [Fact]
-        public void Save_FollowsTheProcessTypeRules_AndStopsAtAnUnknownCode()
+        public void Save_FollowsTheProcessTypeRules_AndStopsAtAFailedCheckOrAnUnknownCode()
         {
             FormClient l_Client = NewTask();
             l_Client.Set("ddProcess", "UNUSED");
@@ -85,6 +85,17 @@ namespace Welririx.Billing.Tests
             l_Client.Raise(l_Client.Name("ddProcess"));
             Assert.True(l_Client.IsHidden("cbAccounts"));
             Assert.Contains("<AutoDecrementAccounts>false</AutoDecrementAccounts>", Save(l_Client, "Start", ""));
+
+            FormClient l_List = new FormClient(m_Site.BaseUrl);
+            l_List.Get("Tasks.aspx");
+            int l_iTasks = Regex.Matches(l_List.Html, "open=\\d+\"").Count;
+            l_Client = NewTask();
+            l_Client.Set("ebCommitInterval", "abc");
+            l_Client.Click("btnSave");
+            Assert.Contains("Please enter a whole number.", l_Client.Html);
+            Assert.DoesNotContain("saved.", l_Client.Html);
+            l_List.Get("Tasks.aspx");
+            Assert.Equal(l_iTasks, Regex.Matches(l_List.Html, "open=\\d+\"").Count);
 
             l_Client = NewTask();
             l_Client.Set("ddProcess", "Full");
