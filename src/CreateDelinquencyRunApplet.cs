@@ -634,9 +634,9 @@ namespace Welririx.Billing
                     // For a Full run, progress counts both phases together. For example, 40
                     // advanced plus 25 entered gives 65 before exceptions are added.
                     l_accountsProcess = l_objDelinquencyRun.NumberOfAdvancedAccounts + l_objDelinquencyRun.NumberOfEntryAccounts;
-                    // The later of the two phase start times is used as the rate base, so the rate
-                    // reflects only the phase that began most recently.
-                    if (DateTime.Compare(l_objDelinquencyRun.StartAdvancementRun, l_objDelinquencyRun.StartEntryRun) > 0)
+                    // The earlier of the two phase start times that are set is used as the rate
+                    // base, so the rate covers the accounts of both phases.
+                    if (l_objDelinquencyRun.StartEntryRun == NullDefault.DateTimeDefault || (l_objDelinquencyRun.StartAdvancementRun != NullDefault.DateTimeDefault && DateTime.Compare(l_objDelinquencyRun.StartAdvancementRun, l_objDelinquencyRun.StartEntryRun) < 0))
                     {
                         l_startTime = l_objDelinquencyRun.StartAdvancementRun;
                     }
@@ -838,10 +838,10 @@ namespace Welririx.Billing
                         l_objDelinquencyRun.Schedule.Task.TaskType = "1";
                         l_objDelinquencyRun.Schedule.Task.Moniker = m_RUNMoniker;
                         // The schedule is saved before it is queued. The queue call below runs
-                        // even when this save failed, as long as run now is selected.
+                        // only when this save succeeded and run now is selected.
                         l_objResult += l_objDelinquencyRun.ScheduleDelinquencyRun(l_iCommitNumber);
 
-                        if (int.Parse(GetControlValueContaining(_PROCESSMETHOD_ControlID).ToString()) == 0)
+                        if (l_objResult.IsSuccess && int.Parse(GetControlValueContaining(_PROCESSMETHOD_ControlID).ToString()) == 0)
                         {
                             // Only run-now runs are pushed to the batch manager. Scheduled runs
                             // wait for the server to pick them up at their start time.
