@@ -16,7 +16,7 @@ namespace Welririx.Billing
     {
         #region Constants
         private const string m_DELINQUENCYRUN = "DelinquencyRun";
-        private const string m_DELINQUECNY_Moniker = "Welririx.Billing.DelinquencyRun";
+        private const string m_DELINQUENCY_Moniker = "Welririx.Billing.DelinquencyRun";
         private const string m_ROUTE_Moniker = "Welririx.MeterManagement.Water.Route";
         private const string m_TASKLOG_Moniker = "Welririx.Core.BatchProcessing.TaskLog";
         private const string m_BILLTYPEPOPUPAPPLET_Moniker = "Welririx.Billing.TransactionLookupBillTypePopupApplet";
@@ -98,14 +98,14 @@ namespace Welririx.Billing
             {
                 // The run component is created once per applet session, and every handler looks it
                 // up by the m_DELINQUENCYRUN ID.
-                IDelinquencyRun l_objDelinquencyRun = NewComponent(m_DELINQUECNY_Moniker, CurrentUser) as IDelinquencyRun;
+                IDelinquencyRun l_objDelinquencyRun = NewComponent(m_DELINQUENCY_Moniker, CurrentUser) as IDelinquencyRun;
                 if (l_objDelinquencyRun != null)
                 {
                     CompList.Add(l_objDelinquencyRun, m_DELINQUENCYRUN);
                 }
                 else
                 {
-                    l_objResult += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Delinquecy Run component is null in SetDefaultValues");
+                    l_objResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Delinquecy Run component is null in SetDefaultValues");
                 }
             }
             return l_objResult;
@@ -209,7 +209,7 @@ namespace Welririx.Billing
         #region Event Handlers
         /*************** Event Handlers ***************/
 
-        /// <! Summary>
+        /// <summary>
         /// Event handler for the Generate Button of the DelinquencyRun Applet.
         /// Validate all the page controls, the address route and the bill type, then
         /// create the delinquency run and show its progress.
@@ -254,7 +254,7 @@ namespace Welririx.Billing
             return l_Result;
         }
 
-        /// <! Summary>
+        /// <summary>
         /// Refresh the delinquency run progress information.
         /// </summary>
         public Result OnClickRefresh()
@@ -265,7 +265,7 @@ namespace Welririx.Billing
             return l_Result;
         }
 
-        /// <! Summary>
+        /// <summary>
         /// Halt the delinquency run scheduled from this page.
         /// </summary>
         public Result OnClickCancel()
@@ -276,7 +276,7 @@ namespace Welririx.Billing
             return l_Result;
         }
 
-        /// <! Summary>
+        /// <summary>
         /// Set your applet back to Intial mode so you will be able to process another DelinquencyRun
         /// </summary>
         public Result OnClickAddAnotherDelinquencyRun()
@@ -287,7 +287,7 @@ namespace Welririx.Billing
             return l_Result;
         }
 
-        /// <! Summary>
+        /// <summary>
         /// Bring up the DelinquencyRunInfoviewerApplet
         /// </summary>
         public Result OnClickDelinquencyRunInfoviewer()
@@ -301,12 +301,12 @@ namespace Welririx.Billing
             }
             else
             {
-                l_Result += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in OnClickDelinquencyRunInfoviewer().");
+                l_Result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in OnClickDelinquencyRunInfoviewer().");
             }
             return l_Result;
         }
 
-        /// <! Summary>
+        /// <summary>
         /// Enable or disable the parameter controls according to the selected process type.
         /// </summary>
 
@@ -367,7 +367,7 @@ namespace Welririx.Billing
             }
             else
             {
-                l_Result += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Delinquency Run component is null in OnChangeAddressCycle().");
+                l_Result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Delinquency Run component is null in OnChangeAddressCycle().");
             }
 
             return l_Result;
@@ -383,7 +383,7 @@ namespace Welririx.Billing
             }
             else
             {
-                l_Result += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in OnClickAddressRoutePopup().");
+                l_Result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in OnClickAddressRoutePopup().");
             }
             return l_Result;
         }
@@ -429,7 +429,7 @@ namespace Welririx.Billing
                         }
                         else
                         {
-                            l_Result += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in OnAddressRoutePopupClose();");
+                            l_Result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in OnAddressRoutePopupClose();");
                         }
                     }
                 }
@@ -455,7 +455,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        l_Result += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in OnBillTypePopupClose().");
+                        l_Result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in OnBillTypePopupClose().");
                     }
                 }
             }
@@ -519,7 +519,7 @@ namespace Welririx.Billing
             }
             else
             {
-                l_Result += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in RefreshDelinquencyRun");
+                l_Result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in RefreshDelinquencyRun");
             }
             return l_Result;
         }
@@ -537,16 +537,16 @@ namespace Welririx.Billing
                 {
                     SaveStateValue(m_CURRENTPAGE_State, m_SUMMARY_Page);
                 }
-                Double l_mintuesElapsed = 0;
+                Double l_minutesElapsed = 0;
                 DateTime l_completionTime = DateTime.Now;
-                l_Result += GetTotalTimeElapsed(l_objDelinquencyRun, out l_completionTime, out l_mintuesElapsed);
+                l_Result += GetTotalTimeElapsed(l_objDelinquencyRun, out l_completionTime, out l_minutesElapsed);
                 if (l_Result.IsSuccess)
                 {
                     // Hours are rounded down and the minute remainder is rounded up. For example,
                     // 125.2 minutes shows as 2 Hours and 6 Minutes, and 59.5 minutes shows as 0
                     // Hours and 60 Minutes.
-                    Double hours = Math.Floor(l_mintuesElapsed / 60);
-                    Double minutes = Math.Ceiling(l_mintuesElapsed % 60);
+                    Double hours = Math.Floor(l_minutesElapsed / 60);
+                    Double minutes = Math.Ceiling(l_minutesElapsed % 60);
                     String totalTime = hours + " Hours and " + minutes + " Minutes";
                     // These values are kept in state because the summary page fills its labels
                     // from state on its next load, not from the run component.
@@ -556,7 +556,7 @@ namespace Welririx.Billing
             }
             else
             {
-                l_Result += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in CalculateCompletedValues");
+                l_Result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in CalculateCompletedValues");
             }
             return l_Result;
         }
@@ -604,7 +604,7 @@ namespace Welririx.Billing
             }
             else
             {
-                l_Result += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in ProcessScheduleStatus");
+                l_Result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in ProcessScheduleStatus");
             }
             return l_Result;
         }
@@ -663,7 +663,7 @@ namespace Welririx.Billing
                 // is zero and the division gives infinity or NaN rather than throwing, because it
                 // is floating point. A run that starts the same minute it is polled also shows a
                 // very large rate.
-                l_accountsPerMinute = l_accountsProcess / (Double)l_minutesElapsed;
+                l_accountsPerMinute = l_accountsProcess / l_minutesElapsed;
                 l_Result += SetControlValueContaining(m_ACCOUNTSPERMINUTE_ControlId, l_accountsPerMinute.ToString("N2"));
                 l_Result += SetControlValueContaining(m_ACCOUNTSPROCESSED_ControlId, l_accountsProcess);
                 l_Result += SetControlValueContaining(m_TOTALACCOUNTS_ControlId, l_totalAccounts);
@@ -673,7 +673,7 @@ namespace Welririx.Billing
                 // the int default leaves the value at the double default.
                 if (l_totalAccounts > 0)
                 {
-                    l_percentageProgress = (Double)Converter.CastToDouble(l_accountsProcess) / Converter.CastToDouble(l_totalAccounts) * 100;
+                    l_percentageProgress = Converter.CastToDouble(l_accountsProcess) / Converter.CastToDouble(l_totalAccounts) * 100;
                 }
                 else if (l_totalAccounts == NullDefault.IntDefault)
                 {
@@ -683,7 +683,7 @@ namespace Welririx.Billing
             }
             else
             {
-                l_Result += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in ProcessScheduleStatus");
+                l_Result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in ProcessScheduleStatus");
             }
             return l_Result;
         }
@@ -698,12 +698,12 @@ namespace Welririx.Billing
             }
             else
             {
-                l_Result += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "TaskLog component is null in AddTaskLog().");
+                l_Result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "TaskLog component is null in AddTaskLog().");
             }
             return l_Result;
         }
 
-        /// <! Summary>
+        /// <summary>
         /// Enable or disable specific navigation buttons
         /// </summary>
         private Result DisableNavigationButton(String p_BtnName, Boolean p_Disable)
@@ -735,12 +735,12 @@ namespace Welririx.Billing
                 }
                 if (!l_Result.IsSuccess)
                 {
-                    l_Result += new Result(this, (int)AppletResultCodes.FAILGeneric, ResultSeverity.Error, "Display Message failed. in DisplayMessage().");
+                    l_Result += new Result(this, AppletResultCodes.FAILGeneric, ResultSeverity.Error, "Display Message failed. in DisplayMessage().");
                 }
             }
             else
             {
-                l_Result += new Result(this, (int)AppletResultCodes.FAILGeneric, ResultSeverity.Error, "Unable to read resource file in DisplayMessage().");
+                l_Result += new Result(this, AppletResultCodes.FAILGeneric, ResultSeverity.Error, "Unable to read resource file in DisplayMessage().");
             }
             return l_Result;
         }
@@ -751,22 +751,22 @@ namespace Welririx.Billing
 
             try
             {
-                Object l_loctime = GetControlValue(GetDecoratedName(p_ControlID));
+                Object l_objControlValue = GetControlValue(GetDecoratedName(p_ControlID));
 
-                if (l_loctime != null)
+                if (l_objControlValue != null)
                 {
                     // Convert.ToDateTime can also throw FormatException for text that is not a
                     // date, and this handler does not catch it.
-                    p_ControlValue = Convert.ToDateTime(l_loctime);
+                    p_ControlValue = Convert.ToDateTime(l_objControlValue);
                 }
                 else
                 {
-                    l_Result += new Result(this, (int)AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Control " + p_ControlID + " value is null in GetFormControlValue");
+                    l_Result += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Control " + p_ControlID + " value is null in GetFormControlValue");
                 }
             }
             catch (System.InvalidCastException ex)
             {
-                l_Result += new Result(this, (int)AppletResultCodes.EXCEPTIONSystem, ResultSeverity.Error, "Invalid Cast Exception", ex);
+                l_Result += new Result(this, AppletResultCodes.EXCEPTIONSystem, ResultSeverity.Error, "Invalid Cast Exception", ex);
             }
             return l_Result;
         }
@@ -783,7 +783,7 @@ namespace Welririx.Billing
             }
             else
             {
-                l_Result += new Result(this, (int)AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Control " + p_ControlID + " value is null in GetFormControlValue");
+                l_Result += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Control " + p_ControlID + " value is null in GetFormControlValue");
             }
             return l_Result;
         }
@@ -858,13 +858,13 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        l_objResult += new Result(this, (int)AppletResultCodes.FAILGeneric, ResultSeverity.Error, "Error creating Delinquency Run Time Schedule in CreateDelinquencyRun");
+                        l_objResult += new Result(this, AppletResultCodes.FAILGeneric, ResultSeverity.Error, "Error creating Delinquency Run Time Schedule in CreateDelinquencyRun");
                     }
                 }
             }
             else
             {
-                l_objResult += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in CreateDelinquencyRun().");
+                l_objResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in CreateDelinquencyRun().");
             }
             return l_objResult;
         }
@@ -885,7 +885,7 @@ namespace Welririx.Billing
             }
             else
             {
-                l_Result += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in SetToRunNow");
+                l_Result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in SetToRunNow");
             }
 
             return l_Result;
@@ -923,7 +923,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        l_Result += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in SetDelinquencyRunTimeSchedule().");
+                        l_Result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in SetDelinquencyRunTimeSchedule().");
                     }
                 }
             }
@@ -946,9 +946,7 @@ namespace Welririx.Billing
                 l_timespan = l_endTime - l_startTime;
             }
 
-            Double l_minutesElapsed = NullDefault.DoubleDefault;
-            l_minutesElapsed = l_timespan.TotalMinutes;
-            p_MinutesElapsed = l_minutesElapsed;
+            p_MinutesElapsed = l_timespan.TotalMinutes;
             p_CompletionTime = l_endTime;
 
             return l_Result;
@@ -965,18 +963,18 @@ namespace Welririx.Billing
             }
             else
             {
-                l_Result += new Result(this, (int)AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "lblElapsedTime was not found in SetDelinquencyRunCompletionTime()");
+                l_Result += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "lblElapsedTime was not found in SetDelinquencyRunCompletionTime()");
             }
             if (l_Result.IsSuccess)
             {
-                Label l_objCompletionTimeLable = FindControl(m_COMPLETEDTIME_ControlId) as Label;
-                if (l_objCompletionTimeLable != null)
+                Label l_objCompletionTimeLabel = FindControl(m_COMPLETEDTIME_ControlId) as Label;
+                if (l_objCompletionTimeLabel != null)
                 {
-                    l_objCompletionTimeLable.Text = Converter.CastToString(GetStateValue(m_COMPLETIONTIME_State));
+                    l_objCompletionTimeLabel.Text = Converter.CastToString(GetStateValue(m_COMPLETIONTIME_State));
                 }
                 else
                 {
-                    l_Result += new Result(this, (int)AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "lblCompletedTime was not found in SetDelinquencyRunCompletionTime().");
+                    l_Result += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "lblCompletedTime was not found in SetDelinquencyRunCompletionTime().");
                 }
             }
             return l_Result;
@@ -994,7 +992,7 @@ namespace Welririx.Billing
             }
             else
             {
-                l_Result += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in RenderCreatedelinquencyRun().");
+                l_Result += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in RenderCreatedelinquencyRun().");
             }
             if (l_Result.IsSuccess)
             {
@@ -1031,7 +1029,7 @@ namespace Welririx.Billing
             }
             else
             {
-                l_objResult += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in HaltDelinquencyRun().");
+                l_objResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in HaltDelinquencyRun().");
             }
             return l_objResult;
         }
@@ -1132,7 +1130,7 @@ namespace Welririx.Billing
                             }
                             else
                             {
-                                l_objResult += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in OnChangeAddressRoute().");
+                                l_objResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in OnChangeAddressRoute().");
                             }
                         }
                     }
@@ -1144,7 +1142,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    l_objResult += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Route component is null in OnChangeAddressRoute().");
+                    l_objResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Route component is null in OnChangeAddressRoute().");
                 }
             }
             else
@@ -1187,7 +1185,7 @@ namespace Welririx.Billing
                             }
                             else
                             {
-                                l_objResult += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in ValidateBillType().");
+                                l_objResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRun component is null in ValidateBillType().");
                             }
                         }
                     }
@@ -1198,7 +1196,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    l_objResult += new Result(this, (int)AppletResultCodes.NULLComponent, ResultSeverity.Error, "BillType component is null in ValidateBillType().");
+                    l_objResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "BillType component is null in ValidateBillType().");
                 }
             }
             else
