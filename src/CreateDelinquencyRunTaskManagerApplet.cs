@@ -79,8 +79,7 @@ namespace Welririx.Billing
 
         /// <summary>
         /// Error numbers passed to new Result for this applet: 0 for a missing component or value,
-        /// 1 for a control not found, 2 for a failed load. The validation and lookup methods use
-        /// these numbers directly rather than the names.
+        /// 1 for a control not found, 2 for a failed load.
         /// </summary>
         private struct AppletResultCodes
         {
@@ -113,12 +112,11 @@ namespace Welririx.Billing
                 result = GetDelinquencyRunStateValue(m_SVDELINQUENCYRUNTASKCONDITION,
                                                 out m_DelinquencyRunConfig);
 
-                Object oDelinquencyRunTaskCondition = m_DelinquencyRunConfig;
                 // If state has no condition, the getter returns "" instead of throwing. The setter
                 // accepts "" as meaning there is no stored XML.
-                if (result.IsSuccess && oDelinquencyRunTaskCondition != null)
+                if (result.IsSuccess && m_DelinquencyRunConfig != null)
                 {
-                    mySerializer.Serialize(sw, oDelinquencyRunTaskCondition);
+                    mySerializer.Serialize(sw, m_DelinquencyRunConfig);
                 }
 
                 return sb.ToString();
@@ -256,7 +254,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result = result + new Result(this, 0, ResultSeverity.Error, "GridState NOT FOUND in OnBillTypePopupClose.");
+                    result = result + new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "GridState NOT FOUND in OnBillTypePopupClose.");
                 }
             }
 
@@ -306,13 +304,13 @@ namespace Welririx.Billing
         public Result OnClickProcessType(params object[] p_Items)
         {
             Result result = Result.Success;
-            string p_Process = NullDefault.StringDefault;
+            string sProcess = NullDefault.StringDefault;
 
-            result = GetFormControlValue(m_PROCESSDropDown, ref p_Process);
+            result = GetFormControlValue(m_PROCESSDropDown, ref sProcess);
             // Enum.Parse runs before result is checked and throws if the drop-down value is empty
             // or not a DelinquencyProcessType name, so a failed read surfaces as an exception, not
             // as a Result.
-            DelinquencyProcessType ProcessType = (DelinquencyProcessType)Enum.Parse(typeof(DelinquencyProcessType), p_Process);
+            DelinquencyProcessType ProcessType = (DelinquencyProcessType)Enum.Parse(typeof(DelinquencyProcessType), sProcess);
             if (result.IsSuccess)
             {
                 if (ProcessType != DelinquencyProcessType.UNUSED)
@@ -388,7 +386,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result = result + new Result(this, 0, ResultSeverity.Error, "GridState NOT FOUND in OnRoutePopupClose.");
+                    result = result + new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "GridState NOT FOUND in OnRoutePopupClose.");
                 }
             }
 
@@ -414,7 +412,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result = new Result(this, 1, ResultSeverity.Error, "Control ebAddressRoute NOT FOUND in OnClickRoutePopup.");
+                result = new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Control ebAddressRoute NOT FOUND in OnClickRoutePopup.");
             }
 
             return result;
@@ -501,12 +499,12 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result = result + new Result(this, 2, ResultSeverity.Error, "BillType LOAD FAILED in GetBillType.");
+                        result = result + new Result(this, AppletResultCodes.FAILEDLoad, ResultSeverity.Error, "BillType LOAD FAILED in GetBillType.");
                     }
                 }
                 else
                 {
-                    result = result + new Result(this, 0, ResultSeverity.Error, "BillType is NULL in GetBillType.");
+                    result = result + new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "BillType is NULL in GetBillType.");
                 }
             }
 
@@ -748,7 +746,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result = result + new Result(this, 0, ResultSeverity.Error, "StateValue NOT FOUND in GetDelinquencyRunStateValue.");
+                result = result + new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "StateValue NOT FOUND in GetDelinquencyRunStateValue.");
             }
 
             p_objStateValue = StateValue;
@@ -772,7 +770,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result = result + new Result(this, 1, ResultSeverity.Error, "Control " + p_sControlID + " NOT FOUND in GetFormControlValue.");
+                result = result + new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Control " + p_sControlID + " NOT FOUND in GetFormControlValue.");
             }
 
             p_iControlValue = iControlValue;
@@ -792,7 +790,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result = result + new Result(this, 1, ResultSeverity.Error, "Control " + p_sControlID + " NOT FOUND in GetFormControlValue.");
+                result = result + new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Control " + p_sControlID + " NOT FOUND in GetFormControlValue.");
             }
 
             p_bControlValue = bControlValue;
@@ -812,7 +810,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result = result + new Result(this, 1, ResultSeverity.Error, "Control " + p_sControlID + " NOT FOUND in GetFormControlValue.");
+                result = result + new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Control " + p_sControlID + " NOT FOUND in GetFormControlValue.");
             }
 
             p_sControlValue = sControlValue;
@@ -839,12 +837,12 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result = result + new Result(this, 2, ResultSeverity.Error, "AddressRoute LOAD FAILED in GetRouteId.");
+                        result = result + new Result(this, AppletResultCodes.FAILEDLoad, ResultSeverity.Error, "AddressRoute LOAD FAILED in GetRouteId.");
                     }
                 }
                 else
                 {
-                    result = result + new Result(this, 0, ResultSeverity.Error, "AddressRoute is NULL in GetRouteId.");
+                    result = result + new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "AddressRoute is NULL in GetRouteId.");
                 }
             }
 
@@ -885,7 +883,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result = result + new Result(this, 1, ResultSeverity.Error, "Control ddProcess NOT FOUND in PopulateProcessType.");
+                result = result + new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Control ddProcess NOT FOUND in PopulateProcessType.");
             }
 
             return result;
@@ -1066,13 +1064,13 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result = result + new Result(this, 0, ResultSeverity.Error, "DelinquencyInterval is NULL in GetDelinquencyRunTaskServerDetail.");
+                        result = result + new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyInterval is NULL in GetDelinquencyRunTaskServerDetail.");
                     }
                 }
             }
             else
             {
-                result = result + new Result(this, 0, ResultSeverity.Error, "Task is NULL in GetDelinquencyRunTaskServerDetail.");
+                result = result + new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Task is NULL in GetDelinquencyRunTaskServerDetail.");
             }
 
             return result;
@@ -1116,7 +1114,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result = result + new Result(this, 0, ResultSeverity.Error, "DelinquencyRunConfig is NULL in SetDelinquencyTaskConditionInitialValues.");
+                result = result + new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "DelinquencyRunConfig is NULL in SetDelinquencyTaskConditionInitialValues.");
             }
 
             return result;
@@ -1173,12 +1171,12 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result = result + new Result(this, 2, ResultSeverity.Error, "AccountArea LOAD FAILED in ValidateAccountArea.");
+                        result = result + new Result(this, AppletResultCodes.FAILEDLoad, ResultSeverity.Error, "AccountArea LOAD FAILED in ValidateAccountArea.");
                     }
                 }
                 else
                 {
-                    result = result + new Result(this, 0, ResultSeverity.Error, "AccountArea is NULL in ValidateAccountArea.");
+                    result = result + new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "AccountArea is NULL in ValidateAccountArea.");
                 }
             }
 
@@ -1209,12 +1207,12 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result = result + new Result(this, 2, ResultSeverity.Error, "AccountClass LOAD FAILED in ValidateAccountClass.");
+                        result = result + new Result(this, AppletResultCodes.FAILEDLoad, ResultSeverity.Error, "AccountClass LOAD FAILED in ValidateAccountClass.");
                     }
                 }
                 else
                 {
-                    result = result + new Result(this, 0, ResultSeverity.Error, "AccountClass is NULL in ValidateAccountClass.");
+                    result = result + new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "AccountClass is NULL in ValidateAccountClass.");
                 }
             }
 
@@ -1245,12 +1243,12 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result = result + new Result(this, 2, ResultSeverity.Error, "AccountGroup LOAD FAILED in ValidateAccountGroup.");
+                        result = result + new Result(this, AppletResultCodes.FAILEDLoad, ResultSeverity.Error, "AccountGroup LOAD FAILED in ValidateAccountGroup.");
                     }
                 }
                 else
                 {
-                    result = result + new Result(this, 0, ResultSeverity.Error, "AccountGroup is NULL in ValidateAccountGroup.");
+                    result = result + new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "AccountGroup is NULL in ValidateAccountGroup.");
                 }
             }
 
@@ -1281,12 +1279,12 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result = result + new Result(this, 2, ResultSeverity.Error, "AddressCycle LOAD FAILED in ValidateAddressCycle.");
+                        result = result + new Result(this, AppletResultCodes.FAILEDLoad, ResultSeverity.Error, "AddressCycle LOAD FAILED in ValidateAddressCycle.");
                     }
                 }
                 else
                 {
-                    result = result + new Result(this, 0, ResultSeverity.Error, "AddressCycle is NULL in ValidateAddressCycle.");
+                    result = result + new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "AddressCycle is NULL in ValidateAddressCycle.");
                 }
             }
 
@@ -1323,12 +1321,12 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result = result + new Result(this, 2, ResultSeverity.Error, "AddressRoute LOAD FAILED in ValidateAddressRoute.");
+                        result = result + new Result(this, AppletResultCodes.FAILEDLoad, ResultSeverity.Error, "AddressRoute LOAD FAILED in ValidateAddressRoute.");
                     }
                 }
                 else
                 {
-                    result = result + new Result(this, 0, ResultSeverity.Error, "AddressRoute is NULL in ValidateAddressRoute.");
+                    result = result + new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "AddressRoute is NULL in ValidateAddressRoute.");
                 }
             }
 
@@ -1362,12 +1360,12 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result = result + new Result(this, 2, ResultSeverity.Error, "BillingCyle LOAD FAILED in ValidateBillingCycle.");
+                        result = result + new Result(this, AppletResultCodes.FAILEDLoad, ResultSeverity.Error, "BillingCyle LOAD FAILED in ValidateBillingCycle.");
                     }
                 }
                 else
                 {
-                    result = result + new Result(this, 0, ResultSeverity.Error, "BillingCycle is NULL in ValidateBillingCycle.");
+                    result = result + new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "BillingCycle is NULL in ValidateBillingCycle.");
                 }
             }
 
@@ -1406,18 +1404,18 @@ namespace Welririx.Billing
                             }
                             else
                             {
-                                result = result + new Result(this, 0, ResultSeverity.Error, "BillType is NULL in ValidateBillType.");
+                                result = result + new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "BillType is NULL in ValidateBillType.");
                             }
                         }
                     }
                     else
                     {
-                        result = result + new Result(this, 2, ResultSeverity.Error, "BillTypes LOAD FAILED in ValidateBillType.");
+                        result = result + new Result(this, AppletResultCodes.FAILEDLoad, ResultSeverity.Error, "BillTypes LOAD FAILED in ValidateBillType.");
                     }
                 }
                 else
                 {
-                    result = result + new Result(this, 0, ResultSeverity.Error, "BillTypes is NULL in ValidateBillType.");
+                    result = result + new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "BillTypes is NULL in ValidateBillType.");
                 }
             }
 
@@ -1450,12 +1448,12 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result = result + new Result(this, 2, ResultSeverity.Error, "Subgroup LOAD FAILED in ValidateSubgroup.");
+                        result = result + new Result(this, AppletResultCodes.FAILEDLoad, ResultSeverity.Error, "Subgroup LOAD FAILED in ValidateSubgroup.");
                     }
                 }
                 else
                 {
-                    result = result + new Result(this, 0, ResultSeverity.Error, "Subgroup is NULL in ValidateSubgroup.");
+                    result = result + new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Subgroup is NULL in ValidateSubgroup.");
                 }
             }
 
