@@ -73,7 +73,7 @@ namespace Welririx.Billing
 		
 
 		private const string m_USEREXCEPTIONGRID = "grdException";
-		private const string m_SYSYTEMEXCEPTIONGRID = "grdSystemExceptions";
+		private const string m_SYSTEMEXCEPTIONGRID = "grdSystemExceptions";
 		private const string m_ACCOUNTSGRID = "grdAccounts";
 		private const string m_BATCHLOGGRID = "grdBatchLog";
 		private const int m_iHEIGHT = 650;
@@ -519,7 +519,7 @@ namespace Welririx.Billing
 		/// Adds a Text Template in the Dynamic GUI
 		/// </summary>
 		/// <param name="dynamicGui">the DynamicGui class object</param>
-		/// <param name="textTemplatetId">The Id for the Text Template to be added</param>
+		/// <param name="textTemplateId">The Id for the Text Template to be added</param>
 		/// <param name="labelId">The Id of the label that has to be added along with that Text Template</param>
 		/// <param name="labelText">The Label text</param>
 		/// <param name="groupAreaId">The group area where the Text Template is to be added</param>
@@ -527,17 +527,17 @@ namespace Welririx.Billing
 		///		A Result object with the status os the performed actions
 		/// </returns>
         //=========================================================================================
-		private Result AddDelinquencyTextTemplate(DynamicGUI dynamicGui, string textTemplatetId, string labelId, 
+		private Result AddDelinquencyTextTemplate(DynamicGUI dynamicGui, string textTemplateId, string labelId, 
 												  string labelText, string groupAreaId)
 		{			
-			return AddDelinquencyTextTemplate(dynamicGui, textTemplatetId, labelId, labelText, groupAreaId, NullDefault.StringDefault);
-		} // end of AddDelinquencyTextTemplate(DynamicGUI dynamicGui, string textTemplatetId, string labelId, 
+			return AddDelinquencyTextTemplate(dynamicGui, textTemplateId, labelId, labelText, groupAreaId, NullDefault.StringDefault);
+		} // end of AddDelinquencyTextTemplate(DynamicGUI dynamicGui, string textTemplateId, string labelId, 
 
 		/// <summary>
 		/// Adds a Text Template in the Dynamic GUI
 		/// </summary>
 		/// <param name="dynamicGui">the DynamicGui class object</param>
-		/// <param name="textTemplatetId">The Id for the Text Template to be added</param>
+		/// <param name="textTemplateId">The Id for the Text Template to be added</param>
 		/// <param name="labelId">The Id of the label that has to be added along with that Text Template</param>
 		/// <param name="labelText">The Label text</param>
 		/// <param name="groupAreaId">The group area where the Text Template is to be added</param>
@@ -546,7 +546,7 @@ namespace Welririx.Billing
 		///		A Result object with the status os the performed actions
 		/// </returns>
         //=========================================================================================
-		private Result AddDelinquencyTextTemplate(DynamicGUI dynamicGui, string textTemplatetId, string labelId, 
+		private Result AddDelinquencyTextTemplate(DynamicGUI dynamicGui, string textTemplateId, string labelId, 
 												  string labelText, string groupAreaId, string toolTip)
 		{
 			// lastResult
@@ -555,8 +555,8 @@ namespace Welririx.Billing
 			// The label is added while the parent is the new template, so the label is nested
 			// inside it. The parent is then reset to the group area so that the next template is
 			// added beside this one, not inside it.
-			lastResult += dynamicGui.AddTextTemplate(textTemplatetId, "{0}", m_iHEIGHT, true);
-			dynamicGui.SetParent(textTemplatetId);
+			lastResult += dynamicGui.AddTextTemplate(textTemplateId, "{0}", m_iHEIGHT, true);
+			dynamicGui.SetParent(textTemplateId);
 			lastResult += dynamicGui.AddLabel(labelId, labelText, NullDefault.StringDefault, true, DynamicGUI.ControlAlignment.Left, false, 330, toolTip);
 			dynamicGui.SetParent(groupAreaId);
 
@@ -568,7 +568,7 @@ namespace Welririx.Billing
 		/// </summary>
 		/// <param name="dynamicGui">the DynamicGui class object</param>
 		/// <param name="isBullet">whether the Text Template should have a bullet or not</param>
-		/// <param name="textTemplatetId">The Id for the Text Template to be added</param>
+		/// <param name="textTemplateId">The Id for the Text Template to be added</param>
 		/// <param name="labelText">The label text</param>
 		/// <param name="groupAreaId">The group area where the Text Template is to be added</param>
 		/// <param name="toolTip">The tool tip for the Text Template</param>
@@ -579,17 +579,17 @@ namespace Welririx.Billing
 		///		A Result object with the status os the performed actions
 		/// </returns>
         //=========================================================================================
-		private Result AddTextTemplateWithLabel(DynamicGUI dynamicGui, bool isBullet, string textTemplatetId, string labelText, string groupAreaId, string toolTip, int width, int column, int row)
+		private Result AddTextTemplateWithLabel(DynamicGUI dynamicGui, bool isBullet, string textTemplateId, string labelText, string groupAreaId, string toolTip, int width, int column, int row)
 		{
 			Result lastResult = Result.Success;
 
 			// The template is made 30 wider than its label; a width of 400 gives a template of
 			// 430.
-			lastResult += dynamicGui.AddTextTemplate(textTemplatetId, "{0}", width + 30, isBullet, column, row);
-			dynamicGui.SetParent(textTemplatetId);
+			lastResult += dynamicGui.AddTextTemplate(textTemplateId, "{0}", width + 30, isBullet, column, row);
+			dynamicGui.SetParent(textTemplateId);
 			// The label ID is the template ID with "lbl" in front, so each template ID must be
 			// unique within the group area.
-			lastResult += dynamicGui.AddLabel("lbl" + textTemplatetId, labelText, string.Empty, true, DynamicGUI.ControlAlignment.Left, false, width, toolTip);
+			lastResult += dynamicGui.AddLabel("lbl" + textTemplateId, labelText, string.Empty, true, DynamicGUI.ControlAlignment.Left, false, width, toolTip);
 			dynamicGui.SetParent(groupAreaId);
 			return lastResult;
 		} //end of AddTextTemplateWithLabel()
@@ -610,7 +610,7 @@ namespace Welririx.Billing
 			Result lastResult = Result.Success;
 			DateTime dtStart;
 			DateTime dtEnd;
-			string temp;
+			string startLabel;
 							
 			DynamicGUI dynaGUI = null;
 			GroupArea ga = FindControl(m_STATUSGroupArea) as GroupArea;
@@ -644,7 +644,7 @@ namespace Welririx.Billing
 			}// end of else
 							
 			//start date
-			temp = string.Format("Started on {0} at {1} {2}",
+			startLabel = string.Format("Started on {0} at {1} {2}",
 				(dtStart != NullDefault.DateTimeDefault) ? dtStart.ToShortDateString() : string.Empty,
 				(dtStart != NullDefault.DateTimeDefault) ? dtStart.ToShortTimeString() : string.Empty,
 				(p_objDelinquencyRun.InitiatedBy.Name.Trim() != string.Empty) ? "by " + p_objDelinquencyRun.InitiatedBy.Name : string.Empty);
@@ -663,7 +663,7 @@ namespace Welririx.Billing
 
 					if(p_objDelinquencyRun.Schedule.ScheduleKey != 1 && p_objDelinquencyRun.Schedule.TimeSchedule.StartingDate.CompareTo(ServerApplication.GetDateNow()) > 0) 
 					{
-						temp = string.Format("Scheduled on {0} at {1} {2}",
+						startLabel = string.Format("Scheduled on {0} at {1} {2}",
 							p_objDelinquencyRun.Schedule.TimeSchedule.StartingDate.ToShortDateString(),
 							p_objDelinquencyRun.Schedule.TimeSchedule.StartingDate.ToShortTimeString(),
 							(p_objDelinquencyRun.InitiatedBy.Name.Trim() != string.Empty) ? "by " + p_objDelinquencyRun.InitiatedBy.Name : string.Empty);
@@ -671,29 +671,25 @@ namespace Welririx.Billing
 						toolTip = "Schedule Date for the Delinquency Run";
 
 					} // end of if (scheduled in the future)
-			lastResult += AddTextTemplateWithLabel(dynaGUI, true, "ttStartDate", temp, m_STATUSGroupArea, toolTip, 400, 1, 0);
+			lastResult += AddTextTemplateWithLabel(dynaGUI, true, "ttStartDate", startLabel, m_STATUSGroupArea, toolTip, 400, 1, 0);
 			
 			//view duration of whole process
 			int currentRow = 1;
 			TimeSpan totalRunTime = new TimeSpan();
-			TimeSpan temantive;
-			string tempLabel;
-			string tempLabel2;
+			TimeSpan phaseDuration;
+			string completionLabel;
+			string totalTimeLabel;
 
 			//view entry run
 			if (p_objDelinquencyRun.DelinquencyProcessType == DelinquencyProcessType.DelinquencyCycleAssignment || p_objDelinquencyRun.DelinquencyProcessType == DelinquencyProcessType.Both)
 			{
-                DateTime d1, d2;
-                d1 = p_objDelinquencyRun.EndEntryRun;
-                d2 = p_objDelinquencyRun.StartEntryRun;
-
 				// The duration is the difference in ticks between end and start. For example, a
 				// start of 10:00:00 and an end of 11:02:05 show as "1 hr 2 min 5 sec". Only the
 				// Hours, Minutes and Seconds parts are printed, so whole days are not shown.
-				temantive = new TimeSpan(d1.Ticks - d2.Ticks);
+				phaseDuration = new TimeSpan(p_objDelinquencyRun.EndEntryRun.Ticks - p_objDelinquencyRun.StartEntryRun.Ticks);
 				// The total adds up the entry and advancement durations. For a Both run of 30 min
 				// plus 45 min it shows 1 hr 15 min 0 sec.
-				totalRunTime = totalRunTime + temantive;
+				totalRunTime = totalRunTime + phaseDuration;
 
 				toolTip = "Entry Run was performed";
 
@@ -704,7 +700,7 @@ namespace Welririx.Billing
 				//duration of the entry run
 				toolTip = "Duration of Entry Run";
 				if (lastResult.IsSuccess)
-					lastResult += AddTextTemplateWithLabel(dynaGUI, false, "ttEntryTime", string.Format("<b>Time Taken:</b> {0} hr {1} min {2} sec", temantive.Hours, temantive.Minutes, temantive.Seconds), m_STATUSGroupArea, toolTip, 250, 2, currentRow);
+					lastResult += AddTextTemplateWithLabel(dynaGUI, false, "ttEntryTime", string.Format("<b>Time Taken:</b> {0} hr {1} min {2} sec", phaseDuration.Hours, phaseDuration.Minutes, phaseDuration.Seconds), m_STATUSGroupArea, toolTip, 250, 2, currentRow);
 
 				// Each block that is shown takes the next row. This keeps the completion line
 				// below whichever run rows were added.
@@ -714,11 +710,8 @@ namespace Welririx.Billing
 			//view advancement run
 			if (p_objDelinquencyRun.DelinquencyProcessType == DelinquencyProcessType.Advancement || p_objDelinquencyRun.DelinquencyProcessType == DelinquencyProcessType.Both)
 			{
-                DateTime d1 = p_objDelinquencyRun.EndAdvancementRun;
-                DateTime d2 = p_objDelinquencyRun.StartAdvancementRun;
-
-                temantive = new TimeSpan(d1.Ticks - d2.Ticks);
-				totalRunTime = totalRunTime + temantive;
+				phaseDuration = new TimeSpan(p_objDelinquencyRun.EndAdvancementRun.Ticks - p_objDelinquencyRun.StartAdvancementRun.Ticks);
+				totalRunTime = totalRunTime + phaseDuration;
 
 				toolTip = "Advancement Run was performed";
 
@@ -729,7 +722,7 @@ namespace Welririx.Billing
 				//duration of the advancement run
 				toolTip = "Duration of Advancement Run";
 				if (lastResult.IsSuccess)
-					lastResult += AddTextTemplateWithLabel(dynaGUI, false, "ttAdvancementTime", string.Format("<b>Time Taken:</b> {0} hr {1} min {2} sec", temantive.Hours, temantive.Minutes, temantive.Seconds), m_STATUSGroupArea, toolTip, 250, 2, currentRow);
+					lastResult += AddTextTemplateWithLabel(dynaGUI, false, "ttAdvancementTime", string.Format("<b>Time Taken:</b> {0} hr {1} min {2} sec", phaseDuration.Hours, phaseDuration.Minutes, phaseDuration.Seconds), m_STATUSGroupArea, toolTip, 250, 2, currentRow);
 
 				currentRow++;
 			}
@@ -743,20 +736,20 @@ namespace Welririx.Billing
 				if (p_objDelinquencyRun.Schedule.TaskStatus != BatchTaskStatus.Initializing)
 				{
 					//Indicate when batch Run has COMPLETED
-					tempLabel = string.Format("Completed on {0} at {1}", 
+					completionLabel = string.Format("Completed on {0} at {1}", 
 						(dtEnd != NullDefault.DateTimeDefault) ? dtEnd.ToShortDateString() : string.Empty,
 						(dtEnd != NullDefault.DateTimeDefault) ? dtEnd.ToShortTimeString() : string.Empty);
 
 					// Total time taken for the whole cycle(s)
-					tempLabel2 = string.Format("<b>Total Run Time: </b>{0} hr {1} min {2} sec", totalRunTime.Hours, totalRunTime.Minutes, totalRunTime.Seconds);
+					totalTimeLabel = string.Format("<b>Total Run Time: </b>{0} hr {1} min {2} sec", totalRunTime.Hours, totalRunTime.Minutes, totalRunTime.Seconds);
 
 					toolTip = "Completion Date of the Delinquency Run";
 					if (lastResult.IsSuccess)
-						lastResult += AddTextTemplateWithLabel(dynaGUI, true, "ttCompletionDate", tempLabel, m_STATUSGroupArea, toolTip, 400, 1, currentRow);
+						lastResult += AddTextTemplateWithLabel(dynaGUI, true, "ttCompletionDate", completionLabel, m_STATUSGroupArea, toolTip, 400, 1, currentRow);
 
 					toolTip = "Total duration of the Delinquency Run";
 					if (lastResult.IsSuccess)
-						lastResult += AddTextTemplateWithLabel(dynaGUI, false, "lblTotalTime", tempLabel2, m_STATUSGroupArea, string.Empty, 250, 2, currentRow);
+						lastResult += AddTextTemplateWithLabel(dynaGUI, false, "lblTotalTime", totalTimeLabel, m_STATUSGroupArea, string.Empty, 250, 2, currentRow);
 				} //end of if (p_objDelinquencyRun.Schedule.TaskStatus != BatchTaskStatus.Initializing)
 			return lastResult;
 		} //end of RenderStatusGroupArea()
@@ -828,25 +821,25 @@ namespace Welririx.Billing
 			Result lastResult = Result.Success;
 			GroupArea ga = FindControl(m_EXCEPTIONSGroupArea) as GroupArea;
 			IBatchProcessingLogCollection delinquencySystemExceptionColl = delinquencyRun.LoadSystemExceptions();
-			int numb = delinquencySystemExceptionColl.GetTotalCount();
+			int exceptionCount = delinquencySystemExceptionColl.GetTotalCount();
 			string toolTip = string.Empty;
 			if (ga != null)
 			{
 				// The group area is hidden when the run has no system exceptions, and is rebuilt
 				// each time it is shown.
-				if (numb > 0)
+				if (exceptionCount > 0)
 				{
 					ga.Visible = true;
 					ga.Controls.Clear();
 					DynamicGUI dynaGUI = new DynamicGUI(ga);
 			
 					string exceptionsTitle = String.Format("{0} Delinquency Exception{1}", 
-						numb,
-						(numb != 1) ? "s" : "");
+						exceptionCount,
+						(exceptionCount != 1) ? "s" : "");
 
 					toolTip = "Number of exceptions that occurred during the Delinquency Run.";
 					lastResult += AddDelinquencyTextTemplate(dynaGUI, "ttNoOfExceptions", "lblExceptions", exceptionsTitle, m_EXCEPTIONSGrid, toolTip);
-				} // end of if (numb > 0)
+				} // end of if (exceptionCount > 0)
 				else
 					ga.Visible = false;
 			} // end of if (ga != null)
@@ -1050,7 +1043,7 @@ namespace Welririx.Billing
                     // The handler runs before every page fetch, so the grid's current sort is
                     // applied to each page of system exceptions.
                     pgr.BeforePage += new EventHandler<PagerEventArgs>(this.OnBeforeGridPage);
-                    lastResult += BindGrid(m_SYSYTEMEXCEPTIONGRID, pgr);
+                    lastResult += BindGrid(m_SYSTEMEXCEPTIONGRID, pgr);
                 } // end of if (lastResult.IsSuccess)
             }// end of if(delinquencyRun != null)
             else
@@ -1068,7 +1061,7 @@ namespace Welririx.Billing
             Result lastResult = Result.Success;
             try
             {
-                GridState gsGridState = GetControlValContaining<GridState>(m_SYSYTEMEXCEPTIONGRID);
+                GridState gsGridState = GetControlValContaining<GridState>(m_SYSTEMEXCEPTIONGRID);
                 
                 FreeFormPager ffPager = sender as FreeFormPager;
 			
@@ -1198,7 +1191,7 @@ namespace Welririx.Billing
 				if (lastResult.IsSuccess)
 					lastResult += CheckForExceptions(delinquencyRun);
 
-				if (lastResult.IsSuccess && lastResult.IsSuccess)
+				if (lastResult.IsSuccess)
 				{
 					// The current tab is saved by whichever Render*Tab ran last. If no tab has
 					// been saved yet, no case matches and nothing is re-rendered for the new run.
@@ -1278,8 +1271,8 @@ namespace Welririx.Billing
 		{
 			// lastResult
 			Result lastResult = Result.Success;
-			bool m_bHaltOk = true;
-			string m_strMsg = NullDefault.StringDefault;
+			bool bHaltOk = true;
+			string strMsg = NullDefault.StringDefault;
 
 			// object to halt the current delinquency run
 			IDelinquencyRun delinquencyRun = CompList.GetByID(m_DELINQUENCYRUN) as IDelinquencyRun;
@@ -1290,12 +1283,12 @@ namespace Welririx.Billing
 					lastResult += delinquencyRun.LoadByKey();
 
 				// stop the current delinquency
-				lastResult += delinquencyRun.HaltThisRun(ref m_strMsg, ref m_bHaltOk);
+				lastResult += delinquencyRun.HaltThisRun(ref strMsg, ref bHaltOk);
 
 				// if there was an unexpected failure, or their exists a message to be displayed then
 				// display it
-				if ((m_bHaltOk == false) && (m_strMsg.Trim() != NullDefault.StringDefault))
-					lastResult += DisplayMessage(m_strMsg, NullDefault.StringDefault);
+				if ((bHaltOk == false) && (strMsg.Trim() != NullDefault.StringDefault))
+					lastResult += DisplayMessage(strMsg, NullDefault.StringDefault);
 				
 			} // end of if (delinquencyRun != null)
 			else
