@@ -703,7 +703,7 @@ namespace Welririx.Billing
         }
 
         /// <summary>Fills the collection with the run's histories (a new collection when null).</summary>
-        public Result LoadDeliquencyHistories(ref IDelinquencyHistoryCollection p_objHistories)
+        public Result LoadDelinquencyHistories(ref IDelinquencyHistoryCollection p_objHistories)
         {
             Result l_Result = Result.Success;
             if (p_objHistories == null)

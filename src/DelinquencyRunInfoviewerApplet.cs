@@ -931,7 +931,7 @@ namespace Welririx.Billing
 				IDelinquencyHistoryCollection objDelinquencyHistoryColl = ServerApplication.NewComponent<IDelinquencyHistoryCollection>();
 
 				// load delinquency histories
-				lastResult += delinquencyRun.LoadDeliquencyHistories(ref objDelinquencyHistoryColl);
+				lastResult += delinquencyRun.LoadDelinquencyHistories(ref objDelinquencyHistoryColl);
 
 				// The grid is bound only when the histories load successfully, so a failed load
 				// leaves the grid unbound.

@@ -4,7 +4,6 @@ using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.Search;
 using Welririx.UI.Web.Controls;
-using System.Web.UI;
 using Welririx.UI.Web.Events;
 
 
@@ -118,16 +117,16 @@ namespace Welririx.Billing
             // runs instead of one with an empty operative list.
             bool bOpCreated = NullDefault.BoolDefault;
 
-            object routeKeyObj = GetControlValueContaining(m_ADDRESSROUTEEditBox);
+            object routeIdObj = GetControlValueContaining(m_ADDRESSROUTEEditBox);
 
-            if (routeKeyObj != null)
+            if (routeIdObj != null)
             {
-                string routeKeyStr = Converter.CastToString(routeKeyObj);
+                string routeIdStr = Converter.CastToString(routeIdObj);
                 // A route value equal to the default string adds no filter; any other value is
                 // matched with Like against the run's route id.
-                if (routeKeyStr != NullDefault.StringDefault)
+                if (routeIdStr != NullDefault.StringDefault)
                 {
-                    dbOps.Add(new IDOperativeByCommonID(sPRODUCTFAMILY, "DelinquencyRun.WaterMeterAddressRoute.RouteId", ComparisonOperator.Like, routeKeyStr));
+                    dbOps.Add(new IDOperativeByCommonID(sPRODUCTFAMILY, "DelinquencyRun.WaterMeterAddressRoute.RouteId", ComparisonOperator.Like, routeIdStr));
                     bOpCreated = true;
                 }
             }
@@ -256,11 +255,11 @@ namespace Welririx.Billing
             object objAddressRoute = GetControlValueContaining(m_ADDRESSROUTEEditBox);
             if (objAddressRoute != null)
             {
-                string s = Converter.CastToString(objAddressRoute);
+                string routeId = Converter.CastToString(objAddressRoute);
 
                 // The second argument is the default string, so the popup receives only the typed
                 // route text.
-                result += base.CallChildApplet(m_ROUTESEARCHMoniker, new EventDelegate(OnCloseAddressRoutePopup), new object[] { s, NullDefault.StringDefault });
+                result += base.CallChildApplet(m_ROUTESEARCHMoniker, new EventDelegate(OnCloseAddressRoutePopup), new object[] { routeId, NullDefault.StringDefault });
             }
             else
             {
@@ -310,11 +309,11 @@ namespace Welririx.Billing
                 {
                     // Matching uses the ID ending, because the rendered IDs carry a container
                     // prefix; Select and Print are hidden on this screen.
-                    if (((Control)childButton).ID.EndsWith("SearchSelectButton") || ((Control)childButton).ID.EndsWith("SearchPrintButton"))
+                    if (childButton.ID.EndsWith("SearchSelectButton") || childButton.ID.EndsWith("SearchPrintButton"))
                     {
-                        ((Control)childButton).Visible = false;
+                        childButton.Visible = false;
                     }
-                    if (Converter.CastToString(((Control)childButton).ID).EndsWith("SearchSearchButton"))
+                    if (childButton.ID.EndsWith("SearchSearchButton"))
                     {
                         // Only the Search button validates page controls, so invalid date entries
                         // stop the search before PerformSearch runs.

@@ -52,7 +52,7 @@ namespace Welririx.Billing
 
         DataTable LoadUserExceptions();
         IBatchProcessingLogCollection LoadSystemExceptions();
-        Result LoadDeliquencyHistories(ref IDelinquencyHistoryCollection p_objHistories);
+        Result LoadDelinquencyHistories(ref IDelinquencyHistoryCollection p_objHistories);
         DataTable LoadBatchManagerLog();
     }
 }

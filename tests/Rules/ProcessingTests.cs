@@ -72,7 +72,7 @@ namespace Welririx.Billing.Tests
             Assert.False(Delinquent(6) || Delinquent(7));
 
             IDelinquencyHistoryCollection l_Histories = null;
-            Assert.True(l_Run.LoadDeliquencyHistories(ref l_Histories).IsSuccess);
+            Assert.True(l_Run.LoadDelinquencyHistories(ref l_Histories).IsSuccess);
             string[] l_Expected = p_bAutoDecAndResolve ? new[] { "3 Advanced 2", "4 Resolved 0", "2 Entered 1", "5 Entered 1" } : new[] { "3 Advanced 2", "2 Entered 1", "5 Entered 1" };
             Assert.Equal(l_Expected, l_Histories.Cast<DelinquencyHistory>().Select(h => h.AccountKey + " " + h.Action + " " + h.Stage));
 
